@@ -179,7 +179,7 @@ namespace Pointer {
         }
 
         private void ConnectDevice() {
-            var devicesR = HidDevices.Enumerate(0xec4, new int[] {0x2501, 0});
+            var devicesR = HidDevices.Enumerate(0x0EBC, new int[] {0x2501, 0});
 
             foreach (var d in devicesR.ToArray()) {
                 if (d.DevicePath.Contains("mi_02")) {
