@@ -89,7 +89,6 @@ namespace Pointer {
                 foreach (string file in Directory.GetFiles(destPath)) {
                     fileName = Path.GetFileName(file);
                     destFile = Path.Combine(destPath, fileName);
-                    File.Copy(file, destFile, true);
                 }
             }
             catch (Exception ex)

@@ -343,7 +343,6 @@ namespace Pointer
             Console.WriteLine("resize zoom");
             Rectangle destRect = new Rectangle(0, 0, width, height);
             Bitmap destImage = new Bitmap(original_width, original_height);
-            destImage.SetResolution(image.HorizontalResolution, image.VerticalResolution);
             using (Graphics graphics = Graphics.FromImage(destImage))
             {
                 // SourceCopy overwrites destination pixels instead of blending with them.

@@ -125,10 +125,7 @@ namespace Pointer
             base.ClientSize = new Size(10, 10);
             this.DoubleBuffered = true;
             base.FormBorderStyle = FormBorderStyle.None;
-            base.MaximizeBox = false;
-            base.MinimizeBox = false;
             base.Name = "MagnifierGlass";
-            base.ShowIcon = false;
             base.ShowInTaskbar = false;
             base.StartPosition = FormStartPosition.Manual;
             this.Text = "MagnifierGlass";
