@@ -1,12 +1,12 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using Pointer;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -23,18 +23,23 @@ namespace Pointer.Tests
         public readonly FormMain Form;
         public readonly FormWindowState StartState;
 
-        public Ui(bool plugged = true, bool firstStart = false)
+        public Ui(bool plugged = true, bool keepSettings = false)
         {
             Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run").Close();
-            if (firstStart) Registry.CurrentUser.DeleteSubKeyTree(@"Software\RenmeroTechnology", false);
+            if (!keepSettings) Registry.CurrentUser.DeleteSubKeyTree(@"Software\RenmeroTechnology", false);
             Environment.SetEnvironmentVariable("POINTER_RECEIVER", Receiver);
             if (plugged) File.WriteAllText(Receiver, "");
             else File.Delete(Receiver);
+            Cursor.Position = new Point(200, 200);
             Form = new FormMain();
             StartState = Form.WindowState;
             Form.Show();
             Pump(100);
         }
+
+        public FormPointerView PointerView { get { return (FormPointerView)Field("pointerView"); } }
+        public MagnifierGlass Magnifier { get { return (MagnifierGlass)Field("magnifier"); } }
+        public FormZoomPointer ZoomPointer { get { return (FormZoomPointer)Field("zoomPointer"); } }
 
         public T Get<T>(string name) where T : Control
         {
@@ -48,11 +53,18 @@ namespace Pointer.Tests
         }
 
         /// <summary>Runs the handler the designer wires, as the control's event would.</summary>
-        public void Raise(string handler)
+        public void Raise(string handler, EventArgs args = null, object owner = null)
         {
-            MethodInfo method = typeof(FormMain).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            method.Invoke(Form, method.GetParameters().Length == 0 ? null : new object[] { Form, EventArgs.Empty });
+            owner = owner ?? Form;
+            owner.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .Invoke(owner, new object[] { owner, args ?? EventArgs.Empty });
             Pump(50);
+        }
+
+        public void Mode(int mode)
+        {
+            Get<ComboBox>("comboBoxMenu").SelectedIndex = mode;
+            Pump(100);
         }
 
         /// <summary>One report from the receiver, as a user gives it with echo LINE >> $POINTER_RECEIVER.</summary>
@@ -74,14 +86,36 @@ namespace Pointer.Tests
             return until == null || until();
         }
 
+        public static Bitmap Screenshot()
+        {
+            var shot = new Bitmap(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height);
+            using (Graphics graphics = Graphics.FromImage(shot))
+                graphics.CopyFromScreen(0, 0, 0, 0, shot.Size);
+            return shot;
+        }
+
+        /// <summary>A full-screen window showing picture, under whatever the test shows next.</summary>
+        public static Form Backdrop(Bitmap picture)
+        {
+            var backdrop = new Form
+            {
+                FormBorderStyle = FormBorderStyle.None, StartPosition = FormStartPosition.Manual,
+                Bounds = Screen.PrimaryScreen.Bounds, BackgroundImage = picture, ShowInTaskbar = false
+            };
+            backdrop.Show();
+            Pump(300);
+            return backdrop;
+        }
+
         public void Dispose()
         {
             if (File.Exists(Receiver))
             {
                 File.Delete(Receiver);
-                Pump(3000, () => !Get<ComboBox>("comboBoxMenu").Enabled);
+                Pump(3000, () => Form.IsDisposed || !Get<ComboBox>("comboBoxMenu").Enabled);
             }
-            Form.Dispose();
+            foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => !(f is FormSplashScreen)).ToArray())
+                open.Dispose();
         }
     }
 }
