@@ -18,7 +18,7 @@ namespace Pointer.Tests
         {
             using (var ui = new Ui())
             {
-                Assert.True(Ui.Pump(2000, () => Application.OpenForms.OfType<FormSplashScreen>().Any()));
+                Assert.True(ui.SplashSeen);
                 Assert.Equal(FormWindowState.Minimized, ui.StartState);
                 Assert.True(Directory.Exists((string)ui.Field("destPath")));
                 Assert.Equal(Application.ExecutablePath, Registry.CurrentUser.OpenSubKey(RunKey).GetValue("Pointer"));
@@ -26,7 +26,7 @@ namespace Pointer.Tests
                 Assert.True(ui.Get<CheckBox>("checkBoxZoomPointer").Checked);
                 Assert.Equal(Color.FromArgb(255, 0, 0, 255), ui.Get<Button>("btnCircleColor").BackColor);
                 Assert.Equal(3, ui.Form.zoomValue);
-                Assert.True(Ui.Pump(4000, () => !Application.OpenForms.OfType<FormSplashScreen>().Any()));
+                Assert.False(Application.OpenForms.OfType<FormSplashScreen>().Any());
             }
         }
 

@@ -65,7 +65,6 @@ namespace Pointer.Tests
         [Fact]
         public void LensShowsTheScreenAroundThePointerEnlargedByMagnification()
         {
-            Ui.Pump(4000, () => !Application.OpenForms.OfType<FormSplashScreen>().Any());
             using (Ui.Backdrop(Pattern((Red, new Rectangle(220, 0, 10, 400)), (Blue, new Rectangle(0, 220, 400, 10)))))
             using (var lens = new MagnifierGlass(null))
             {
@@ -89,7 +88,6 @@ namespace Pointer.Tests
         [Fact]
         public void ZoomCapturesTheBlockAroundThePointerPinnedToTheMonitorEdges()
         {
-            Ui.Pump(4000, () => !Application.OpenForms.OfType<FormSplashScreen>().Any());
             int w = Screen.PrimaryScreen.Bounds.Width, h = Screen.PrimaryScreen.Bounds.Height;
             var red = new Rectangle(5 * w / 16 - 8, 3 * h / 8 - 8, 16, 16);
             var blue = new Rectangle(13 * w / 16 - 8, 3 * h / 8 - 8, 16, 16);
@@ -115,11 +113,11 @@ namespace Pointer.Tests
             using (var ui = new Ui())
             {
                 ui.Press("8", 50);
+                Assert.True(Ui.Pump(500, () => ui.PointerView.Visible));
                 ui.Press("14", 50);
-                Assert.True(Ui.Pump(800, () => !ui.PointerView.Visible));
-                Ui.Pump(300);
-
+                Assert.True(Ui.Pump(1000, () => !ui.PointerView.Visible));
                 ui.Press("14", 700);
+                Assert.True(ui.PointerView.Visible);
                 ui.Press("14", 700);
                 Assert.True(ui.PointerView.Visible);
             }

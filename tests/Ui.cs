@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -22,6 +21,7 @@ namespace Pointer.Tests
         public static readonly string Receiver = Path.Combine(Path.GetTempPath(), "pointer-tests-receiver");
         public readonly FormMain Form;
         public readonly FormWindowState StartState;
+        public readonly bool SplashSeen;
 
         public Ui(bool plugged = true, bool keepSettings = false)
         {
@@ -33,6 +33,14 @@ namespace Pointer.Tests
             Cursor.Position = new Point(200, 200);
             Form = new FormMain();
             StartState = Form.WindowState;
+            // The splash runs a message loop on a thread of its own, and Xlib under Mono fails with
+            // two threads at once: nothing here touches the display until the splash has gone.
+            var clock = Stopwatch.StartNew();
+            while (clock.ElapsedMilliseconds < 6000 && !(SplashSeen && !Splash()))
+            {
+                SplashSeen |= Splash();
+                System.Threading.Thread.Sleep(50);
+            }
             Form.Show();
             Pump(100);
         }
@@ -74,6 +82,18 @@ namespace Pointer.Tests
             Pump(settle);
         }
 
+        private static bool Splash()
+        {
+            try
+            {
+                return Application.OpenForms.OfType<FormSplashScreen>().Any();
+            }
+            catch (InvalidOperationException)
+            {
+                return true;
+            }
+        }
+
         public static bool Pump(int ms, Func<bool> until = null)
         {
             var clock = Stopwatch.StartNew();
@@ -81,7 +101,7 @@ namespace Pointer.Tests
             {
                 Application.DoEvents();
                 if (until != null && until()) return true;
-                Thread.Sleep(10);
+                System.Threading.Thread.Sleep(10);
             }
             return until == null || until();
         }
@@ -109,6 +129,8 @@ namespace Pointer.Tests
 
         public void Dispose()
         {
+            // Quick mode's hide timer must not fire after the receiver is gone.
+            Pump(2000, () => Form.IsDisposed || !((Timer)Field("timerHidePointer")).Enabled);
             if (File.Exists(Receiver))
             {
                 File.Delete(Receiver);

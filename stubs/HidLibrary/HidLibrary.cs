@@ -94,7 +94,7 @@ namespace HidLibrary
         /// <summary>Lines already in the file are not reports: reading starts after them.</summary>
         public void OpenDevice()
         {
-            linesRead = File.ReadAllText(file).Split('\n').Length - 1;
+            linesRead = Lines().Length - 1;
             open = true;
         }
 
@@ -175,7 +175,7 @@ namespace HidLibrary
             {
                 try
                 {
-                    string[] lines = File.ReadAllText(file).Split('\n');
+                    string[] lines = Lines();
                     if (lines.Length - 1 > linesRead)
                     {
                         return Report(lines[linesRead++].Split(new[] { ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries)
@@ -189,6 +189,15 @@ namespace HidLibrary
                 Thread.Sleep(20);
             }
             return null;
+        }
+
+        /// <summary>The file's lines, read while others may append to it or remove it.</summary>
+        private string[] Lines()
+        {
+            using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)))
+            {
+                return reader.ReadToEnd().Split('\n');
+            }
         }
 
         private void CheckPlugged(object state)
