@@ -86,10 +86,6 @@ namespace Pointer {
             try {
                 Directory.Exists(destPath);
                 Directory.CreateDirectory(destPath);
-                foreach (string file in Directory.GetFiles(destPath)) {
-                    fileName = Path.GetFileName(file);
-                    destFile = Path.Combine(destPath, fileName);
-                }
             }
             catch (Exception ex)
             {

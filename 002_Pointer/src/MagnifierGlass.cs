@@ -102,7 +102,10 @@ namespace Pointer
             e.Graphics.PixelOffsetMode = PixelOffsetMode.Half;
             e.Graphics.DrawImage(this.screenImage, new RectangleF(0, 0, base.Width, base.Height),
                 new RectangleF(x, y, side, side), GraphicsUnit.Pixel);
-            e.Graphics.DrawEllipse(new Pen(Color.Black, 2), 1, 1, base.Width - 2, base.Height - 2);
+            using (Pen pen = new Pen(Color.Black, 2))
+            {
+                e.Graphics.DrawEllipse(pen, 1, 1, base.Width - 2, base.Height - 2);
+            }
         }
 
         protected override void Dispose(bool disposing)
