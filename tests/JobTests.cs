@@ -61,6 +61,9 @@ namespace Pointer.Tests
                 Assert.True(ui.Get<Label>("labelInfo").Visible);
                 Assert.False(ui.Get<Panel>("panelCircle").Visible);
                 Assert.Null(ui.PointerView);
+                // A display change with no receiver leaves the window as it is.
+                ui.Form.SystemEvents_DisplaySettingsChanged(null, EventArgs.Empty);
+                Assert.True(ui.Get<Label>("labelInfo").Visible);
             }
         }
 

@@ -112,7 +112,7 @@ namespace Pointer {
             if (IsInternetConnected()) {
                 int Version = 1113;
                 int VersionCheck = 0;
-                XmlTextReader reader = new XmlTextReader("http://vendor.example/programfiles/imagepointer/window/300Y/X-PointerV2.html");
+                XmlTextReader reader = new XmlTextReader("https://vendor.example/programfiles/imagepointer/window/300Y/X-PointerV2.html");
                 reader.XmlResolver = null;
                 while (reader.Read()) {
                     if (Read_flag) break;
@@ -131,7 +131,7 @@ namespace Pointer {
                                         MessageBoxButtons.YesNo);
                                     if (result == DialogResult.Yes) {
                                         System.Diagnostics.Process.Start(
-                                            "http://vendor.example/programfiles/imagepointer/window/300Y/X-PointerV2_" +
+                                            "https://vendor.example/programfiles/imagepointer/window/300Y/X-PointerV2_" +
                                             reader.Value + ".exe");
                                         Application.ExitThread();
                                         Environment.Exit(0);
@@ -139,6 +139,7 @@ namespace Pointer {
                                 }
 
                                 Read_flag = true;
+                                reader.Close();
                                 return;
                             }
                             VersionCheck++;
@@ -148,6 +149,7 @@ namespace Pointer {
                             break;
                     }
                 }
+                reader.Close();
             }
 
             Read_flag = true;
@@ -155,9 +157,10 @@ namespace Pointer {
 
         public bool IsInternetConnected() {
             try {
-                WebClient webClient = new WebClient();
-                if (webClient.DownloadString("http://www.msftncsi.com/ncsi.txt") != "Microsoft NCSI") {
-                    return false;
+                using (WebClient webClient = new WebClient()) {
+                    if (webClient.DownloadString("http://www.msftncsi.com/ncsi.txt") != "Microsoft NCSI") {
+                        return false;
+                    }
                 }
 
                 IPHostEntry host = Dns.GetHostEntry("dns.msftncsi.com");
@@ -384,6 +387,7 @@ namespace Pointer {
             pictureBoxCustom.Hide();
             zoomPointer.Close();
             zoomPointer = null;
+            zoomexit.buttonZoomExit.MouseClick -= exitZoom;
             zoomCloser.Close();
             zoomCloser = null;
             magnifier.MagnifierOff();
@@ -752,6 +756,7 @@ namespace Pointer {
         }
 
         public void SystemEvents_DisplaySettingsChanged(Object sender, EventArgs e) {
+            if (zoomPointer == null) return;
             zoomPointer.resizeZoomValue(zoomValue);
             if (zoomPointer.zoomKey == true && zoomPointer.zoomMode == false) {
                 DecidezoomCloserLoc();
@@ -847,11 +852,11 @@ namespace Pointer {
             int diaY = (int) ((float) (trackBarCircleSize.Value / 200.0) * tmpImg.Height);
             int dia = (int) ((float) (trackBarCircleThickness.Value / 100.0) * (2.0 / 3.0) * diaX);
             var widthOfLine = (int) ((float) (trackBarCircleThickness.Value / 100.0) * (2.0 / 3.0) * diaX);
-            using (Graphics g = Graphics.FromImage(tmpImg)) {
-                Pen pen = new Pen(
-                    new SolidBrush(Color.FromArgb(trackBarCircleOpacity.Value, btnCircleColor.BackColor.R,
-                        btnCircleColor.BackColor.G, btnCircleColor.BackColor.B)),
-                    Math.Min(widthOfLine, dia));
+            using (Graphics g = Graphics.FromImage(tmpImg))
+            using (Pen pen = new Pen(
+                    Color.FromArgb(trackBarCircleOpacity.Value, btnCircleColor.BackColor.R,
+                        btnCircleColor.BackColor.G, btnCircleColor.BackColor.B),
+                    Math.Min(widthOfLine, dia))) {
                 g.DrawEllipse(pen, new Rectangle(
                     imgCenter.X - diaX + widthOfLine / 2, imgCenter.Y - diaY + widthOfLine / 2, 2 * diaX - widthOfLine,
                     2 * diaY - widthOfLine));
@@ -1038,6 +1043,7 @@ namespace Pointer {
         private void CustomSampleView() {
             Point imgCenter = new Point(pictureSample.Width / 2, pictureSample.Height / 2);
             pictureSample.Image = null;
+            Image previous = pictureBoxCustom.Image;
             try {
                 pictureBoxCustom.Image = Image.FromFile(openFileDialog.FileName);
             }
@@ -1045,8 +1051,11 @@ namespace Pointer {
                 pictureBoxCustom.Image = Properties.Resources.target;
             }
 
+            Image loaded = pictureBoxCustom.Image;
             pictureBoxCustom.Image =
-                ImageTransparency.ChangeOpacity(pictureBoxCustom.Image, trackBarCustomOpacity.Value / 100.0f);
+                ImageTransparency.ChangeOpacity(loaded, trackBarCustomOpacity.Value / 100.0f);
+            loaded.Dispose();
+            if (previous != null) previous.Dispose();
             pictureSample.SendToBack();
             int size = trackBarCustomSize.Value;
             pictureBoxCustom.BackColor = Color.White;

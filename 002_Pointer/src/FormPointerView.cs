@@ -112,10 +112,9 @@ namespace Pointer
                     int i = Screen.AllScreens.Length - 1;
                     for (int j = 0; j < Screen.AllScreens.Length; j++)
                     {
-                        // Right and Bottom are exclusive edges, so these inclusive tests also
-                        // match the first pixel past them. A pointer on a shared edge picks the
-                        // first screen in array order.
-                        if ((((Screen.AllScreens[j].Bounds.Left <= Cursor.Position.X) && (Screen.AllScreens[j].Bounds.Right >= Cursor.Position.X)) && (Screen.AllScreens[j].Bounds.Top <= Cursor.Position.Y)) && (Screen.AllScreens[j].Bounds.Bottom >= Cursor.Position.Y))
+                        // Right and Bottom are exclusive edges, so a pointer on a shared edge
+                        // belongs to the screen whose Left or Top it is.
+                        if ((((Screen.AllScreens[j].Bounds.Left <= Cursor.Position.X) && (Screen.AllScreens[j].Bounds.Right > Cursor.Position.X)) && (Screen.AllScreens[j].Bounds.Top <= Cursor.Position.Y)) && (Screen.AllScreens[j].Bounds.Bottom > Cursor.Position.Y))
                         {
                             i = j;
                             break;
@@ -268,14 +267,16 @@ namespace Pointer
             this.nRadius = (num3 + num) / 2;
             Bitmap image = new Bitmap(num + (2 * num3), num2 + (2 * num3));
             using (Graphics graphics = Graphics.FromImage(image))
+            using (Pen pen = new Pen(color, num3))
             {
-                Pen pen = new Pen(new SolidBrush(color), num3);
                 graphics.DrawEllipse(pen, new Rectangle(num3, num3, num - num3, num2 - num3));
             }
             base.Size = image.Size;
             this.picturePointer.Size = image.Size;
             this.picturePointer.SizeMode = PictureBoxSizeMode.Zoom;
+            Image previous = this.picturePointer.Image;
             this.picturePointer.Image = image;
+            if (previous != null && previous != this.customImg) previous.Dispose();
             this.picturePointer.Location = new Point(0, 0);
             CircleColor = color;
             if (this.CircleColor == Color.FromArgb(255, 0, 0, 0) || CircleColor == Color.Black)
@@ -313,7 +314,9 @@ namespace Pointer
             }
             this.picturePointer.Size = new Size(size, size);
             this.picturePointer.SizeMode = PictureBoxSizeMode.CenterImage;
+            Image previous = this.picturePointer.Image;
             this.picturePointer.Image = image;
+            if (previous != null && previous != this.customImg) previous.Dispose();
             this.setFullScreen();
         }
         public void setMagnifierProperty(int size, float magnification)
@@ -346,6 +349,7 @@ namespace Pointer
             // forceImageReload.
             if ((this.customImg == null) | forceImageReload)
             {
+                Bitmap previous = this.customImg;
                 // A null or empty path, or a file Bitmap rejects with ArgumentException, falls
                 // back to the built-in target image.
                 if ((path == "") | (path == null))
@@ -363,6 +367,7 @@ namespace Pointer
                         this.customImg = new Bitmap(Properties.Resources.target);
                     }
                 }
+                if (previous != null) previous.Dispose();
             }
             this.picturePointer.Image = this.customImg;
             this.picturePointer.Location = new Point(0, 0);

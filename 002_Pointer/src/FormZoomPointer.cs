@@ -125,10 +125,10 @@ namespace Pointer
             if (this.memoryImage != null && ((e.Button == MouseButtons.Left) && this.canPaint))
             {
                 using (Graphics graphics = Graphics.FromImage(this.memoryImage))
+                using (Pen pen = new Pen(Color.FromArgb(0xff, this.red, this.green, this.blue), this.PenWidth))
                 {
                     // Full alpha keeps strokes opaque; round caps join the short segments from
                     // successive moves into one smooth line.
-                    Pen pen = new Pen(new SolidBrush(Color.FromArgb(0xff, this.red, this.green, this.blue)), this.PenWidth);
                     Console.WriteLine("###158  penwidth => " + this.PenWidth);
                     pen.StartCap = LineCap.Round;
                     pen.EndCap = LineCap.Round;
@@ -309,12 +309,13 @@ namespace Pointer
 
         /// <summary>
         /// Swaps in a blank monitor-sized bitmap before disposing the one still shown, so
-        /// memoryImage does not point at the disposed bitmap. The picture box must already hold an
-        /// image, or the Dispose call throws.
+        /// memoryImage does not point at the disposed bitmap; a blank left by an earlier call is
+        /// disposed first. The picture box must already hold an image, or the Dispose call throws.
         /// </summary>
         public void hideZoomWindow()
         {
             Console.WriteLine("hide zoom");
+            if (this.memoryImage != this.pictureBoxZoomPointer.Image) this.memoryImage.Dispose();
             Screen[] allScreens = Screen.AllScreens;
             if (allScreens.Length == 1)
             {

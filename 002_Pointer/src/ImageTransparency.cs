@@ -20,6 +20,7 @@ namespace Pointer
             imageAttributes.SetColorMatrix(newColorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
             graphics.DrawImage(img, new Rectangle(0, 0, image.Width, image.Height), 0, 0, img.Width, img.Height, GraphicsUnit.Pixel, imageAttributes);
             graphics.Dispose();
+            imageAttributes.Dispose();
             return image;
         }
     }
