@@ -265,10 +265,11 @@ namespace WpfControlLibrary_MagicKey
 			// Queued through the Dispatcher because this method can also run on a worker thread.
 			Dispatcher.BeginInvoke(new Action(dispKeyCodes));
         }   
-        private void sendCMD_SET_NEW_KEY_CODE_by_Thread()
+        private Thread sendCMD_SET_NEW_KEY_CODE_by_Thread()
         {
             Thread commandThread = new Thread(new ThreadStart(sendCMD_SET_NEW_KEY_CODE));
 		    commandThread.Start();            
+            return commandThread;
         }
         /// <summary>
         /// Sends one SET report per button, then a SAVE in the same thread, so SAVE always goes
@@ -330,9 +331,11 @@ namespace WpfControlLibrary_MagicKey
 
         private void buttonSave_Click(object sender, RoutedEventArgs e)
         {
-            sendCMD_SET_NEW_KEY_CODE_by_Thread();
+            Thread commandThread = sendCMD_SET_NEW_KEY_CODE_by_Thread();
             MessageBox.Show("Key code settings were saved", "MagicKey",
                    MessageBoxButton.OK);
+            // The SET and SAVE reports must all be written before the device is closed.
+            commandThread.Join();
             if(device != null)
                 device.CloseDevice();
             if(readTimer != null)
@@ -976,6 +979,7 @@ namespace WpfControlLibrary_MagicKey
 	        case 0x28: strWxtractCharacter = "Down"; break;
 	        case 0x2D: strWxtractCharacter = "Ins"; break;
 	        case 0x2E: strWxtractCharacter = "Del"; break;
+	        case 0x2C: strWxtractCharacter = "Print Screen"; break;
 
 	        case 0x5C:	strWxtractCharacter = "Windows";	break;
 	        case 0x5B:	strWxtractCharacter = "Windows";	break;
