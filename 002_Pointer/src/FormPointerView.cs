@@ -11,9 +11,6 @@ namespace Pointer
     /// </summary>
     public class FormPointerView : Form
     {
-        /// <summary>
-        /// These values match the raw case labels 0 to 3 used in the switches below.
-        /// </summary>
         public const int MODE_CIRCLE = 0;
         public const int MODE_CUSTOMPOINTER = 1;
         public const int MODE_SPOTLIGHT = 2;
@@ -132,7 +129,7 @@ namespace Pointer
             switch (this.pointerMode)
             {
                 // Circle: the window moves so the ring's centre sits on the pointer.
-                case 0:
+                case MODE_CIRCLE:
                     {
                         Point point = Control.MousePosition;
                         point.X -= this.nRadius;
@@ -145,7 +142,7 @@ namespace Pointer
                     }
                 // Spotlight: the window covers the whole desktop and only the picture moves, in
                 // client coordinates.
-                case 2:
+                case MODE_SPOTLIGHT:
                     {
                         Point point = base.PointToClient(Control.MousePosition);
                         point.X -= this.nRadius;
@@ -156,7 +153,7 @@ namespace Pointer
                         base.Visible = true;
                         break;
                     }
-                case 3:
+                case MODE_MAGNIFIER:
                     {
                         magnifier.MagnifierOn();
                         break;
@@ -164,7 +161,7 @@ namespace Pointer
 
 
                 // Custom pointer: only Y is shifted, so the image starts at the pointer's X.
-                case 1:
+                case MODE_CUSTOMPOINTER:
                     {
                         Point point = Control.MousePosition;
                         point.Y -= this.nRadius;
@@ -182,22 +179,22 @@ namespace Pointer
         {
             switch (this.pointerMode)
             {
-                case 0:
+                case MODE_CIRCLE:
                     this.timer.Enabled = false;
                     this.picturePointer.Hide();
                     base.Hide();
                     break;
 
-                case 2:
+                case MODE_SPOTLIGHT:
                     this.timer.Enabled = false;
                     this.SpotlightOff();
                     base.Visible = false;
                     break;
 
-                case 3:
+                case MODE_MAGNIFIER:
                     magnifier.MagnifierOff();
                     break;
-                case 1:
+                case MODE_CUSTOMPOINTER:
                     this.timer.Enabled = false;
                     this.picturePointer.Hide();
                     base.Visible = false;
@@ -214,7 +211,7 @@ namespace Pointer
             this.pointerMode = mode;
             switch (mode)
             {
-                case 0:
+                case MODE_CIRCLE:
                     // Color equality also compares the name, so a named Black and an ARGB black
                     // differ. Both are tested, and a black ring gets a blue key so it is not keyed
                     // out itself.
@@ -233,16 +230,16 @@ namespace Pointer
 
                     break;
 
-                case 2:
+                case MODE_SPOTLIGHT:
                     this.BackColor = Color.Black;
                     this.TransparencyKey = Color.Black;
                     break;
-                case 3:
+                case MODE_MAGNIFIER:
                     this.BackColor = Color.White;
                     this.TransparencyKey = Color.White;
                     break;
 
-                case 1:
+                case MODE_CUSTOMPOINTER:
                     this.BackColor = Color.Gray;
                     this.TransparencyKey = Color.Gray;
                     break;
@@ -251,25 +248,25 @@ namespace Pointer
 
         /// <summary>
         /// _w and _h are overwritten with half the monitor width, and size and thickness are
-        /// percentages. For width 1920 with size 20 and thickness 50: num = 192, num3 = 32, nRadius
-        /// = 112, the bitmap is 256x256 and the ring's centre sits at 112.
+        /// percentages. For width 1920 with size 20 and thickness 50: ringWidth = 192, lineWidth = 32,
+        /// nRadius = 112, the bitmap is 256x256 and the ring's centre sits at 112.
         /// </summary>
         public void setCircle(int size, int thickness, int opacity, Color color, int _w, int _h)
         {
             // Opacity input runs from 0 to 255.
-            base.Opacity = ((double)opacity) / 255.0;
+            base.Opacity = opacity / 255.0;
             _w = _h = getWidthContainCursor();
 
 
-            int num = (int)((_w * size) / 100.0);
-            int num2 = (int)((_h * size) / 100.0);
-            int num3 = (int)((num / 3.0) * (thickness / 100.0));
-            this.nRadius = (num3 + num) / 2;
-            Bitmap image = new Bitmap(num + (2 * num3), num2 + (2 * num3));
+            int ringWidth = (int)((_w * size) / 100.0);
+            int ringHeight = (int)((_h * size) / 100.0);
+            int lineWidth = (int)((ringWidth / 3.0) * (thickness / 100.0));
+            this.nRadius = (lineWidth + ringWidth) / 2;
+            Bitmap image = new Bitmap(ringWidth + (2 * lineWidth), ringHeight + (2 * lineWidth));
             using (Graphics graphics = Graphics.FromImage(image))
-            using (Pen pen = new Pen(color, num3))
+            using (Pen pen = new Pen(color, lineWidth))
             {
-                graphics.DrawEllipse(pen, new Rectangle(num3, num3, num - num3, num2 - num3));
+                graphics.DrawEllipse(pen, new Rectangle(lineWidth, lineWidth, ringWidth - lineWidth, ringHeight - lineWidth));
             }
             base.Size = image.Size;
             this.picturePointer.Size = image.Size;
@@ -300,9 +297,9 @@ namespace Pointer
             this.nRadius = size / 2;
             // Stays invisible until SpotlightOn applies SpotlightOpacity.
             base.Opacity = 0.0;
-            this.SpotlightOpacity = ((double)opacity) / 255.0;
+            this.SpotlightOpacity = opacity / 255.0;
             // A tenth of the target, so ten fade steps reach SpotlightOpacity.
-            this.smoothDelta = this.SpotlightOpacity / 10.0;
+            this.smoothDelta = this.SpotlightOpacity / maxSmoothSteps;
             // Diameter is a percentage of half the monitor width. With 1920 and size 30 it is 288
             // and nRadius is 144.
             Bitmap image = new Bitmap(size, size);
@@ -424,7 +421,7 @@ namespace Pointer
         {
             base.Opacity += this.smoothDelta;
             this.smoothStepPosition++;
-            if (this.smoothStepPosition == 10)
+            if (this.smoothStepPosition == maxSmoothSteps)
             {
                 this.timerOn.Enabled = false;
             }
@@ -450,7 +447,7 @@ namespace Pointer
         /// </summary>
         private void timer_Tick(object sender, EventArgs e)
         {
-            if (this.pointerMode == 0) //circle
+            if (this.pointerMode == MODE_CIRCLE)
             {
                 Point point = Control.MousePosition;
                 point.X -= this.nRadius;
@@ -458,7 +455,7 @@ namespace Pointer
                 base.Location = point;
                 this.Invalidate();
             }
-            else if (this.pointerMode == 1) //cursor
+            else if (this.pointerMode == MODE_CUSTOMPOINTER)
             {
                 Point point = Control.MousePosition;
                 point.Y -= this.nRadius;
@@ -466,7 +463,7 @@ namespace Pointer
                 base.Location = point;
                 this.Invalidate();
             }
-            else if (this.pointerMode == 2)
+            else if (this.pointerMode == MODE_SPOTLIGHT)
             {
                 Point point = base.PointToClient(Control.MousePosition);
                 point.X -= this.nRadius;
@@ -483,15 +480,14 @@ namespace Pointer
         {
             base.StartPosition = FormStartPosition.Manual;
             base.WindowState = FormWindowState.Normal;
-            Rectangle empty = Rectangle.Empty;
+            Rectangle desktop = Rectangle.Empty;
             Screen[] allScreens = Screen.AllScreens;
             for (int i = 0; i < allScreens.Length; i++)
             {
-                Screen screen1 = allScreens[i];
-                empty = Rectangle.Union(empty, screen1.Bounds);
+                desktop = Rectangle.Union(desktop, allScreens[i].Bounds);
             }
-            this.ClientSize = new Size(empty.Width, empty.Height);
-            base.Location = new Point(empty.Left, empty.Top);
+            this.ClientSize = new Size(desktop.Width, desktop.Height);
+            base.Location = new Point(desktop.Left, desktop.Top);
         }
         private int getLongestHeight()
         {
@@ -513,19 +509,19 @@ namespace Pointer
         /// </summary>
         public int getWidthContainCursor()
         {
-            int _result_H = 0;
+            int width = 0;
             foreach (Screen screen in Screen.AllScreens)
             {
 
                 if (screen.Bounds.Contains(Control.MousePosition))
                 {
-                    _result_H = screen.Bounds.Width;
+                    width = screen.Bounds.Width;
                     break;
                 }
 
             }
 
-            return _result_H / 2;
+            return width / 2;
         }
 
         protected override void Dispose(bool disposing)
