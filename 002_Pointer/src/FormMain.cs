@@ -14,7 +14,7 @@ using HidLibrary;
 using Microsoft.Win32;
 
 namespace Pointer {
-    /* Winows main form */
+    /* Windows main form */
     public partial class FormMain : Form {
         [DllImport("user32.dll")]
         static extern bool SwapMouseButton(bool fSwap);
@@ -232,12 +232,12 @@ namespace Pointer {
 
         /* Receive data from mouse */
         private void ReadHandler(HidReport report) {
-            byte[] wAa = report.Data;
-            if (wAa[4] == 10) {
-                wAa[0] = wAa[4];
+            byte[] data = report.Data;
+            if (data[4] == 10) {
+                data[0] = data[4];
             }
 
-            DetectPressButton(wAa[0]);
+            DetectPressButton(data[0]);
             device.ReadReport(ReadProcess);
         }
 
@@ -499,10 +499,10 @@ namespace Pointer {
                 trackBarCircleOpacity.Value = (int) CUSubPointer.GetValue("CircleOpacity");
                 trackBarSpotlightSize.Value = (int) CUSubPointer.GetValue("SpotlightSize");
                 trackBarSpotlightOpacity.Value = (int) CUSubPointer.GetValue("SpotlightOpacity");
-                checkBoxSmooth.Checked = ((int) CUSubPointer.GetValue("SpotlightSmooth") == 0 ? 0 : 1) != 0;
+                checkBoxSmooth.Checked = (int) CUSubPointer.GetValue("SpotlightSmooth") != 0;
                 trackBarMagnifierSize.Value = (int) CUSubPointer.GetValue("MagnifierSize");
                 trackBarMagnifierMagnification.Value = (int) CUSubPointer.GetValue("MagnifierMagnification");
-                checkBoxMagnifierStayOn.Checked = ((int) CUSubPointer.GetValue("MagnifierStayOn") == 1 ? 1 : 0) != 0;
+                checkBoxMagnifierStayOn.Checked = (int) CUSubPointer.GetValue("MagnifierStayOn") == 1;
                 trackBarCustomSize.Value = (int) CUSubPointer.GetValue("CustomSize");
                 trackBarCustomOpacity.Value = (int) CUSubPointer.GetValue("CustomOpacity"); // #2384 opacity
                 trackBarZoomScope.Value = (int) CUSubPointer.GetValue("PenWidth");
@@ -513,13 +513,13 @@ namespace Pointer {
                 int g = (int) CUSubPointer.GetValue("ColorG");
                 int b = (int) CUSubPointer.GetValue("ColorB");
                 btnCircleColor.BackColor = Color.FromArgb(255, r, g, b);
-                checkBoxAlwaysStart.Checked = ((int) CUSubPointer.GetValue("StartFromTheCenter") == 0 ? 0 : 1) != 0;
+                checkBoxAlwaysStart.Checked = (int) CUSubPointer.GetValue("StartFromTheCenter") != 0;
                 comboBoxLanguage.SelectedIndex = (int) CUSubPointer.GetValue("Language");
                 this.SetText();
-                checkBoxSpotlight.Checked = ((int) CUSubPointer.GetValue("QuickModeSpotlight") == 1 ? 1 : 0) != 0;
-                checkBoxMagnifier.Checked = ((int) CUSubPointer.GetValue("QuickModeMagnifier") == 1 ? 1 : 0) != 0;
-                checkBoxCustomPointer.Checked = ((int) CUSubPointer.GetValue("QuickModeCustomPointer") == 1 ? 1 : 0) != 0;
-                checkBoxZoomPointer.Checked = ((int) CUSubPointer.GetValue("QuickModeZoomPointer") == 1 ? 0 : 1) != 0;
+                checkBoxSpotlight.Checked = (int) CUSubPointer.GetValue("QuickModeSpotlight") == 1;
+                checkBoxMagnifier.Checked = (int) CUSubPointer.GetValue("QuickModeMagnifier") == 1;
+                checkBoxCustomPointer.Checked = (int) CUSubPointer.GetValue("QuickModeCustomPointer") == 1;
+                checkBoxZoomPointer.Checked = (int) CUSubPointer.GetValue("QuickModeZoomPointer") != 1;
                 CUSubPointer.Close();
                 CUPointer.Close();
                 CURenmeroTech.Close();
@@ -532,7 +532,7 @@ namespace Pointer {
                 openFileDialog.FileName = "";
                 btnCircleColor.BackColor = Color.FromArgb(255, 0, 0, 255); // ARGB
                 // set up quick mode setting
-                quickMode[1] = quickMode[3] = quickMode[2] = true;
+                quickMode[MODE_CUSTOMPOINTER] = quickMode[MODE_MAGNIFIER] = quickMode[MODE_SPOTLIGHT] = true;
                 checkBoxSpotlight.Checked = true;
                 checkBoxMagnifier.Checked = true;
                 checkBoxCustomPointer.Checked = true;
@@ -765,7 +765,6 @@ namespace Pointer {
 
         public void DecideZoomExitLoc() {
             Screen[] screen = Screen.AllScreens;
-            int mousePosition_X = MousePosition.X;
             Console.WriteLine("mouseposition X ==> " + MousePosition.X + " mouse position Y ==> " + MousePosition.Y);
             zoomexit.Size = new Size(zoomCloser.Size.Width / 4, zoomCloser.Size.Width / 4);
             zoomexit.buttonZoomExit.Size = zoomexit.Size;
@@ -793,7 +792,6 @@ namespace Pointer {
 
         public void DecidezoomCloserLoc() {
             Screen[] screen = Screen.AllScreens;
-            int mousePosition_X = MousePosition.X;
             Console.WriteLine("mouseposition X ==> " + MousePosition.X + " mouse position Y ==> " + MousePosition.Y);
             if (screen.Length == 1) {
                 zoomCloser.Location = new Point(Screen.PrimaryScreen.Bounds.Width - 280, 0 + 17);
@@ -917,8 +915,8 @@ namespace Pointer {
             using (Graphics g = Graphics.FromImage(myBitmap)) {
                 SolidBrush greyBrush = new SolidBrush(Color.FromArgb(opacity, 0, 0, 0));
                 g.FillRectangle(greyBrush, new Rectangle(Point.Empty, myBitmap.Size));
-                int w = (int) ((float) size * (float) pictureSample.Width / (float) trackBarSpotlightSize.Maximum);
-                int h = (int) ((float) size * (float) pictureSample.Height / (float) trackBarSpotlightSize.Maximum);
+                int w = (int) ((float) size * pictureSample.Width / trackBarSpotlightSize.Maximum);
+                int h = (int) ((float) size * pictureSample.Height / trackBarSpotlightSize.Maximum);
                 g.FillEllipse(Brushes.White, new Rectangle(imgCenter.X - w / 2, imgCenter.Y - h / 2, w, h));
             }
 
@@ -941,7 +939,7 @@ namespace Pointer {
         private void MagnifierSampleView() {
             Bitmap tmpImg = Properties.Resources.XPointerBG;
             Point imgCenter = new Point(tmpImg.Width / 2, tmpImg.Height / 2);
-            int size = (int) ((float) trackBarMagnifierSize.Value / (float) trackBarMagnifierSize.Maximum
+            int size = (int) ((float) trackBarMagnifierSize.Value / trackBarMagnifierSize.Maximum
                               * tmpImg.Width * 0.98);
             int r = size / 2;
             double magnification = trackBarMagnifierMagnification.Value / 100.0;
@@ -1059,9 +1057,9 @@ namespace Pointer {
             pictureSample.SendToBack();
             int size = trackBarCustomSize.Value;
             pictureBoxCustom.BackColor = Color.White;
-            float ratio = (float) trackBarCustomSize.Value / (float) trackBarCustomSize.Maximum;
-            int width = (int) ((float) (pictureSample.Width - 10) * ratio);
-            int height = (int) ((float) (pictureSample.Height - 10) * ratio);
+            float ratio = (float) trackBarCustomSize.Value / trackBarCustomSize.Maximum;
+            int width = (int) ((pictureSample.Width - 10) * ratio);
+            int height = (int) ((pictureSample.Height - 10) * ratio);
             pictureBoxCustom.Size = new Size(width, height);
             Point location = new Point(pictureSample.Location.X + (imgCenter.X - pictureBoxCustom.Size.Width / 2),
                 pictureSample.Location.Y + (imgCenter.Y - pictureBoxCustom.Size.Height / 2));
@@ -1209,7 +1207,7 @@ namespace Pointer {
         }
 
         private void Settings_Click(object sender, EventArgs e) {
-            SelectPanel(-1);
+            SelectPanel(MODE_ALL_OFF);
             panelSettings.Show();
         }
 
