@@ -39,7 +39,7 @@ namespace Pointer
         public int OriginX;
         public int OriginY;
         private Graphics memoryGraphics;
-        private Size s;
+        private Size screenSize;
         public FormZoomCloser zoomCloser;
         public FormPointerView pointerView;
         public FormMain formMain;
@@ -48,8 +48,8 @@ namespace Pointer
 
         private void FormZoomPointer_KeyDown(object sender, KeyEventArgs e)
         {
-            // Key value 27 is Escape; it brings up zoomCloser and leaves zoom mode.
-            if (e.KeyValue == 27)
+            // Escape brings up zoomCloser and leaves zoom mode.
+            if (e.KeyCode == Keys.Escape)
             {
                 this.zoomCloser.Show();
                 this.hideZoomWindow();
@@ -162,24 +162,24 @@ namespace Pointer
             }
             if (this.sc.Length == 1)
             {
-                this.s = new Size(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height);
+                this.screenSize = new Size(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height);
                 this.OriginX = 0;
                 this.OriginY = 0;
             }
             else if (this.sc[0].Bounds.Contains(Control.MousePosition))
             {
-                this.s = new Size(this.sc[0].Bounds.Width, this.sc[0].Bounds.Height);
+                this.screenSize = new Size(this.sc[0].Bounds.Width, this.sc[0].Bounds.Height);
                 this.OriginX = this.sc[0].Bounds.Location.X;
                 this.OriginY = this.sc[0].Bounds.Location.Y;
             }
             else
             {
-                this.s = new Size(this.sc[1].Bounds.Width, this.sc[1].Bounds.Height);
+                this.screenSize = new Size(this.sc[1].Bounds.Width, this.sc[1].Bounds.Height);
                 this.OriginX = this.sc[1].Bounds.Location.X;
                 this.OriginY = this.sc[1].Bounds.Location.Y;
             }
-            this.ScreenX = this.s.Width;
-            this.ScreenY = this.s.Height;
+            this.ScreenX = this.screenSize.Width;
+            this.ScreenY = this.screenSize.Height;
             // Example: 1920 wide at origin 0 with scope 2 gives a 960-pixel block, standardX 480,
             // thirdStandardX 1440 and semiFinalStandardX 960. A cursor between 480 and 1440
             // centres the block on it; outside that range the block starts at 0 or at 960.
@@ -218,7 +218,7 @@ namespace Pointer
             this.CursorY = Control.MousePosition.Y;
             // The block is 1/scope of the monitor on each axis; enlarging it by scope fills the
             // monitor again.
-            Size blockRegionSize = new Size(this.s.Width / scope, this.s.Height / scope);
+            Size blockRegionSize = new Size(this.screenSize.Width / scope, this.screenSize.Height / scope);
             // Each axis has three bands: pinned to the near edge, centred on the cursor, pinned to
             // the far edge, so the block stays on the monitor.
             if (this.CursorX < this.standardX)
@@ -273,9 +273,9 @@ namespace Pointer
             // Drawing into a rectangle scope times the monitor size while keeping a monitor-sized
             // output stretches the top-left block over the whole bitmap; with scope 2 on 1920x1080
             // the 960x540 block fills 1920x1080. The old bitmap is disposed inside.
-            this.memoryImage = ResizeImage(this.memoryImage, this.s.Width, this.s.Height, this.s.Width * scope, this.s.Height * scope);
-            base.Size = this.s;
-            this.pictureBoxZoomPointer.Size = new Size(this.s.Width, this.s.Height);
+            this.memoryImage = ResizeImage(this.memoryImage, this.screenSize.Width, this.screenSize.Height, this.screenSize.Width * scope, this.screenSize.Height * scope);
+            base.Size = this.screenSize;
+            this.pictureBoxZoomPointer.Size = new Size(this.screenSize.Width, this.screenSize.Height);
             this.pictureBoxZoomPointer.Image = this.memoryImage;
             if (this.NotifyFirst)
             {
