@@ -132,9 +132,9 @@ namespace WpfControlLibrary_MagicKey
         /// </summary>
         private void saveKeyCodes(byte nNoOfKeys, byte nKeyIndex, byte ucTxKey, byte ucModifyKey, byte ucKeyCode)
         {
-            m_ucTX_Key[(int)(nKeyIndex - (byte)1)] = ucTxKey;
-            m_ucSetModifyKey[(int)(nKeyIndex - (byte)1)] = ucModifyKey;
-            m_ucSetKeyValue[(int)(nKeyIndex - (byte)1)] = ConvertVirtualKeyWithHardwareKey(ucKeyCode);
+            m_ucTX_Key[nKeyIndex - 1] = ucTxKey;
+            m_ucSetModifyKey[nKeyIndex - 1] = ucModifyKey;
+            m_ucSetKeyValue[nKeyIndex - 1] = ConvertVirtualKeyWithHardwareKey(ucKeyCode);
         }
         /// <summary>
         /// Runs on a thread-pool thread, because System.Timers.Timer has no synchronizing object
@@ -147,8 +147,7 @@ namespace WpfControlLibrary_MagicKey
             // ReadReport while this one waits. It is started again only while more button replies
             // are expected.
             readTimer.Enabled = false;
-            HidReport report = null;
-            report = device.ReadReport();
+            HidReport report = device.ReadReport();
     	    if ((report.ReadStatus == HidDeviceData.ReadStatus.NotConnected) ||
 				(report.ReadStatus == HidDeviceData.ReadStatus.ReadError) ||
 				(report.ReadStatus == HidDeviceData.ReadStatus.WaitFail) ||
@@ -192,23 +191,23 @@ namespace WpfControlLibrary_MagicKey
         {
             string strDisplay = null;
             textBoxLeftFirst.Text = "";
-            strDisplay = getVisibleCharacter(m_ucSetModifyKey[idxTextBoxLeftFirst], (int)m_ucSetKeyValue[idxTextBoxLeftFirst]);
+            strDisplay = getVisibleCharacter(m_ucSetModifyKey[idxTextBoxLeftFirst], m_ucSetKeyValue[idxTextBoxLeftFirst]);
             textBoxLeftFirst.Text = strDisplay;
             textBoxLeftFirst.Opacity = 100.0;
             textBoxRightFirst.Text = "";
-            strDisplay = getVisibleCharacter(m_ucSetModifyKey[idxTextBoxRightFirst], (int)m_ucSetKeyValue[idxTextBoxRightFirst]);
+            strDisplay = getVisibleCharacter(m_ucSetModifyKey[idxTextBoxRightFirst], m_ucSetKeyValue[idxTextBoxRightFirst]);
             textBoxRightFirst.Text = strDisplay;
             textBoxRightFirst.Opacity = 100.0;
             textBoxLeftSecond.Text = "";
-            strDisplay = getVisibleCharacter(m_ucSetModifyKey[idxTextBoxLeftSecond], (int)m_ucSetKeyValue[idxTextBoxLeftSecond]);
+            strDisplay = getVisibleCharacter(m_ucSetModifyKey[idxTextBoxLeftSecond], m_ucSetKeyValue[idxTextBoxLeftSecond]);
             textBoxLeftSecond.Text = strDisplay;
             textBoxLeftSecond.Opacity = 100.0;
             textBoxRightSecond.Text = "";
-            strDisplay = getVisibleCharacter(m_ucSetModifyKey[idxTextBoxRightSecond], (int)m_ucSetKeyValue[idxTextBoxRightSecond]);
+            strDisplay = getVisibleCharacter(m_ucSetModifyKey[idxTextBoxRightSecond], m_ucSetKeyValue[idxTextBoxRightSecond]);
             textBoxRightSecond.Text = strDisplay;
             textBoxRightSecond.Opacity = 100.0;
             textBoxRightThird.Text = "";
-            strDisplay = getVisibleCharacter(m_ucSetModifyKey[idxTextBoxRightThird], (int)m_ucSetKeyValue[idxTextBoxRightThird]);
+            strDisplay = getVisibleCharacter(m_ucSetModifyKey[idxTextBoxRightThird], m_ucSetKeyValue[idxTextBoxRightThird]);
             textBoxRightThird.Text = strDisplay;
             textBoxRightThird.Opacity = 100.0;
         }     
@@ -1177,7 +1176,7 @@ namespace WpfControlLibrary_MagicKey
             // which the display text is built from. Its returned string is not used; the text
             // comes from getVisibleCharacter in Shift, Ctrl, Alt, Wnd order.
             buildModifierString_setProperBits(idx);
-            tb.Text = getVisibleCharacter(m_ucSetModifyKey[idx], (int)m_ucSetKeyValue[idx]);
+            tb.Text = getVisibleCharacter(m_ucSetModifyKey[idx], m_ucSetKeyValue[idx]);
             // Marking the event handled keeps the TextBox from inserting the typed character over
             // the shown combination.
             e.Handled = true;
