@@ -912,8 +912,8 @@ namespace Pointer {
 
             Point imgCenter = new Point(pictureSample.Width / 2, pictureSample.Height / 2);
 
-            using (Graphics g = Graphics.FromImage(myBitmap)) {
-                SolidBrush greyBrush = new SolidBrush(Color.FromArgb(opacity, 0, 0, 0));
+            using (Graphics g = Graphics.FromImage(myBitmap))
+            using (SolidBrush greyBrush = new SolidBrush(Color.FromArgb(opacity, 0, 0, 0))) {
                 g.FillRectangle(greyBrush, new Rectangle(Point.Empty, myBitmap.Size));
                 int w = (int) ((float) size * pictureSample.Width / trackBarSpotlightSize.Maximum);
                 int h = (int) ((float) size * pictureSample.Height / trackBarSpotlightSize.Maximum);
@@ -945,10 +945,10 @@ namespace Pointer {
             double magnification = trackBarMagnifierMagnification.Value / 100.0;
             int width = (int) (size / magnification);
             int height = (int) (size / magnification / 2);
-            using (Graphics g = Graphics.FromImage(tmpImg)) {
-                Pen pen = new Pen(Color.Black, 2);
+            using (Graphics g = Graphics.FromImage(tmpImg))
+            using (Pen pen = new Pen(Color.Black, 2))
+            using (GraphicsPath p = new GraphicsPath()) {
                 g.DrawEllipse(pen, imgCenter.X - r - 1, imgCenter.Y - r - 1, size, size);
-                GraphicsPath p = new GraphicsPath();
                 p.AddEllipse(imgCenter.X - r - 1, imgCenter.Y - r - 1, size, size);
                 g.SetClip(p);
                 Rectangle srcRect = new Rectangle(imgCenter.X - height, imgCenter.Y - height, width, width);
@@ -1097,8 +1097,8 @@ namespace Pointer {
             Point pt1 = new Point(7 * tmpImg.Width / 8, 2 * tmpImg.Height / 3);
             Point pt2 = new Point(1 * tmpImg.Width / 8, 2 * tmpImg.Height / 3);
             var widthOfLine = trackBarZoomScope.Value * 5;
-            using (Graphics g = Graphics.FromImage(tmpImg)) {
-                Pen pen = new Pen(new SolidBrush(PenColor), widthOfLine);
+            using (Graphics g = Graphics.FromImage(tmpImg))
+            using (Pen pen = new Pen(PenColor, widthOfLine)) {
                 pen.StartCap = LineCap.Round;
                 pen.EndCap = LineCap.Round;
                 g.DrawLine(pen, pt1.X, pt1.Y, pt2.X, pt2.Y);
